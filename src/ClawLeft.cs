@@ -14,6 +14,7 @@ public class ClawLeft : StateMachineBehaviour
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         ready = 0f;
+        end = false;
         // The position is read once on entry, so the strike lands where the boss stood then.
         pos = animator.GetComponent<Transform>().position;
         // The claw appears half a unit left of and one unit above the boss.

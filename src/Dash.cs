@@ -10,6 +10,7 @@ public class Dash : StateMachineBehaviour
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
         ready = 0f;
+        end = false;
         // Components are fetched again on each entry into the dash state.
         ctrl = animator.GetComponent<BMController>();
         rb = animator.GetComponent<Rigidbody2D>();

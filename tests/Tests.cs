@@ -16,7 +16,7 @@ public class GameTests
 
     static GameObject NewPlayer()
     {
-        GameObject p = Scene.Body("Player", 0).gameObject;
+        GameObject p = Scene.Body("Player", 1).gameObject;
         p.AddComponent<PlayerController>().fireRate = .5f;
         p.SendMessage("Start");
         return p;
@@ -97,7 +97,7 @@ public class GameTests
         p.AddComponent<SpriteRenderer>().sprite = new Sprite { rect = new Rect { height = 64 } };
         new AttackBehaviour { particle = particle }.OnStateEnter(p.GetComponent<Animator>(), default, 0);
         Transform spawned = GameObject.all.Last().transform;
-        Assert.Equal(dx, spawned.position.x, 3);
+        Assert.Equal(1 + dx, spawned.position.x, 3);
         Assert.Equal(.32f + dy, spawned.position.y, 3);
         Assert.Equal(Quaternion.Euler(0, 0, angle), spawned.rotation);
     }
@@ -159,7 +159,6 @@ public class GameTests
         Assert.Null(GameObject.Find("Strike"));
         state.OnStateUpdate(a, default, 0);
         Assert.Equal(new Vector3(3, -.5f, 0), GameObject.Find("Strike").transform.position);
-        Assert.True(a.GetBool("end"));
         Time.time = 1.9f;
         Assert.NotNull(GameObject.Find("Claw"));
         Time.time = 2f;
@@ -178,7 +177,24 @@ public class GameTests
         Assert.Equal(3f, a.transform.position.x);
         dash.OnStateUpdate(a, default, 0);
         Assert.Equal(2f, a.transform.position.x);
-        Assert.True(a.GetBool("end"));
+    }
+
+    [Fact]
+    public void ClawsAndDashEndOnEveryEntry()
+    {
+        Scene.Body("Player", 0);
+        Animator a = NewBoss();
+        Time.deltaTime = 9f;
+        GameObject c = new GameObject("Claw");
+        foreach (StateMachineBehaviour state in new StateMachineBehaviour[] {
+            new ClawLeft { clawPrefab = c, attackPrefab = c }, new ClawRight { clawPrefab = c, attackPrefab = c }, new Dash() }) {
+            for (int entry = 0; entry < 2; entry++) {
+                a.ResetTrigger("end");
+                state.OnStateEnter(a, default, 0);
+                state.OnStateUpdate(a, default, 0);
+                Assert.True(a.GetBool("end"));
+            }
+        }
     }
 
     [Fact]
