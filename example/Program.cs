@@ -1,5 +1,5 @@
-// Plays the engine's part: builds the scene (its assets are not written), plays the animator
-// controllers and runs frames of 0.02 s, an input line a step: horizontal vertical fire seconds.
+// Plays the engine's part: builds the scene, plays the animator controllers and runs frames of
+// 0.02 s, an input line a step: horizontal vertical fire seconds.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -47,7 +47,7 @@ while ((line = Console.ReadLine()) != null) {
         foreach (Rigidbody2D rb in GameObject.all.Select(g => g.GetComponent<Rigidbody2D>()).OfType<Rigidbody2D>()) {
             rb.transform.position += new Vector3(rb.velocity.x * .02f, rb.velocity.y * .02f, 0);
         }
-        // A pair that meets is told once, on each side, until the two part again.
+        // Each side of a pair is told once a meeting.
         Collider2D[] colliders = GameObject.all.Select(g => g.GetComponent<Collider2D>()).OfType<Collider2D>().ToArray();
         foreach (Collider2D a in colliders) {
             foreach (Collider2D b in colliders) {
@@ -78,8 +78,8 @@ static void Send(string message)
     }
 }
 
-// An animator controller: one behaviour instance a state for the whole run, and transitions on a
-// trigger (from null: any state; trigger null: after 0.5 s, when TakeHit's animation would end).
+// An animator controller: a behaviour a state for the whole run, and transitions on a trigger
+// (from null: any state; trigger null: after 0.5 s, as TakeHit's animation ends).
 class Controller
 {
     public Animator animator;
@@ -108,7 +108,7 @@ class Controller
     }
 }
 
-// A body of the scene, which the tests build too.
+// The tests build bodies too.
 public static class Scene
 {
     public static Animator Body(string name, float x)

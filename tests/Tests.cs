@@ -103,12 +103,13 @@ public class GameTests
     }
 
     [Theory]
-    [InlineData("AttackParticle", false, true)]
-    [InlineData("AttackParticle", true, true)]
-    [InlineData("Claw", false, false)]
-    [InlineData("Claw", true, false)]
-    public void BossTakesHitsFromTheAttackParticleOnly(string other, bool trigger, bool hit)
+    [InlineData("AttackParticle", false)]
+    [InlineData("AttackParticle", true)]
+    [InlineData("Claw", false)]
+    [InlineData("Claw", true)]
+    public void BossTakesHitsFromTheAttackParticleOnly(string other, bool trigger)
     {
+        bool hit = other == "AttackParticle";
         Animator boss = NewBoss();
         Collider2D col = Scene.Body(other, 3).GetComponent<Collider2D>();
         string log = Log(() => boss.gameObject.SendMessage(trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D",
@@ -217,5 +218,14 @@ public class GameTests
         GameObject p = NewPlayer();
         Collider2D col = Scene.Body(other, 0).GetComponent<Collider2D>();
         Assert.Equal(log, Log(() => p.SendMessage("OnCollisionEnter2D", new Collision2D { collider = col })).Trim());
+    }
+
+    [Fact]
+    public void ExamplePlaysTheFightFromInputLines()
+    {
+        Console.SetIn(new StringReader("1 0 0 .74\n0 0 1 .1\n"));
+        string log = Log(() => typeof(Scene).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] }));
+        Assert.Contains("Got hit!\ntime 0.84\n  Player at (2.22,", log);
+        Assert.EndsWith("TakeHit\n", log);
     }
 }

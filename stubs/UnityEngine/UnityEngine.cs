@@ -26,10 +26,7 @@ public class Object
         return copy;
     }
 
-    public static void Destroy(GameObject obj, float t)
-    {
-        obj.destroyAt = Time.time + t;
-    }
+    public static void Destroy(GameObject obj, float t) => obj.destroyAt = Time.time + t;
 }
 
 public class GameObject : Object
@@ -91,16 +88,15 @@ public class Transform : Component
 
 public class Behaviour : Component { }
 public class MonoBehaviour : Behaviour { }
-public class ScriptableObject : Object { }
 public struct AnimatorStateInfo { }
 
-public class StateMachineBehaviour : ScriptableObject
+public class StateMachineBehaviour : Object
 {
     public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 }
 
-// Holds the parameters only; the host plays the states and consumes the triggers.
+// Holds only the parameters; the host plays the states.
 public class Animator : Behaviour
 {
     private readonly Dictionary<string, bool> parameters = new();
@@ -148,10 +144,7 @@ public struct Vector2
     public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
     public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 
-    public static float Distance(Vector2 a, Vector2 b)
-    {
-        return MathF.Sqrt((b.x - a.x) * (b.x - a.x) + (b.y - a.y) * (b.y - a.y));
-    }
+    public static float Distance(Vector2 a, Vector2 b) => MathF.Sqrt((b.x - a.x) * (b.x - a.x) + (b.y - a.y) * (b.y - a.y));
 
     public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
     {
