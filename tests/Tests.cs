@@ -41,7 +41,7 @@ public class GameTests
 
     static string Log(Action act)
     {
-        StringWriter w = new StringWriter();
+        StringWriter w = new();
         Console.SetOut(w);
         act();
         return w.ToString();
@@ -127,7 +127,7 @@ public class GameTests
         int[] counts = new int[3];
         idle.OnStateEnter(a, default, 0);
         Log(() => {
-            // At a second a frame, the 2 s cooldown is passed every third frame.
+            // At 1 s a frame, the 2 s cooldown passes every third frame.
             for (int frame = 0; frame < 3000; frame++) {
                 idle.OnStateUpdate(a, default, 0);
                 for (int i = 0; i < 3; i++) {

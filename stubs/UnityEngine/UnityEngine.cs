@@ -86,14 +86,27 @@ public class Transform : Component
     public Quaternion rotation;
 }
 
-public class Behaviour : Component { }
-public class MonoBehaviour : Behaviour { }
-public struct AnimatorStateInfo { }
+public class Behaviour : Component
+{
+}
+
+public class MonoBehaviour : Behaviour
+{
+}
+
+public struct AnimatorStateInfo
+{
+}
 
 public class StateMachineBehaviour : Object
 {
-    public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-    public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+    }
+
+    public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+    }
 }
 
 // Holds only the parameters; the host plays the states.
@@ -140,7 +153,13 @@ public struct Rect
 public struct Vector2
 {
     public float x, y;
-    public Vector2(float x, float y) { this.x = x; this.y = y; }
+
+    public Vector2(float x, float y)
+    {
+        this.x = x;
+        this.y = y;
+    }
+
     public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
     public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 
@@ -160,7 +179,14 @@ public struct Vector2
 public struct Vector3
 {
     public float x, y, z;
-    public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+
+    public Vector3(float x, float y, float z)
+    {
+        this.x = x;
+        this.y = y;
+        this.z = z;
+    }
+
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
     public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
 }
