@@ -173,7 +173,7 @@ public class GameTests
         Animator a = NewBoss();
         Dash dash = new Dash();
         dash.OnStateEnter(a, default, 0);
-        Time.deltaTime = 4.5f;
+        Time.deltaTime = 5f;
         dash.OnStateUpdate(a, default, 0);
         Assert.Equal(3f, a.transform.position.x);
         dash.OnStateUpdate(a, default, 0);
