@@ -61,12 +61,13 @@ public class PlayerController : MonoBehaviour
     void FixedUpdate() {
         // Diagonals are scaled by 0.6: at speed 3 each axis gets 1.8, about 2.55 combined, close
         // to the straight-line speed.
+        float x = horiz, y = vert;
         if (horiz != 0 && vert != 0) {
-            horiz *= limit;
-            vert *= limit;
+            x *= limit;
+            y *= limit;
         }
         // Velocity is set in the physics step so the Rigidbody2D handles collisions.
-        rb.velocity = new Vector2(horiz * speed, vert * speed);
+        rb.velocity = new Vector2(x * speed, y * speed);
     }
 
     void OnCollisionEnter2D(Collision2D col) {
