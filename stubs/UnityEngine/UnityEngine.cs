@@ -86,11 +86,7 @@ public class Transform : Component
     public Quaternion rotation;
 }
 
-public class Behaviour : Component
-{
-}
-
-public class MonoBehaviour : Behaviour
+public class MonoBehaviour : Component
 {
 }
 
@@ -110,7 +106,7 @@ public class StateMachineBehaviour : Object
 }
 
 // Holds only the parameters; the host plays the states.
-public class Animator : Behaviour
+public class Animator : Component
 {
     private readonly Dictionary<string, bool> parameters = new();
     public void SetBool(string name, bool value) => parameters[name] = value;
@@ -125,7 +121,7 @@ public class Rigidbody2D : Component
     public void MovePosition(Vector2 position) => transform.position = position;
 }
 
-public class Collider2D : Behaviour
+public class Collider2D : Component
 {
     public bool isTrigger;
 }
