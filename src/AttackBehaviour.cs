@@ -18,17 +18,17 @@ public class AttackBehaviour : StateMachineBehaviour
         Quaternion rotation = Quaternion.identity;
         // Values follow PlayerController's Rot order: 0 up, 1 right, 2 down, 3 left; any other
         // value leaves the effect at the sprite centre, unrotated.
-        if (playerController.rot == 0) {
+        if (playerController.rot == (int)Rot.UP) {
             pos += new Vector3(0, range, 0);
             rotation = Quaternion.Euler(0, 0, 0);
-        } else if (playerController.rot == 1) {
+        } else if (playerController.rot == (int)Rot.RIGHT) {
             pos += new Vector3(range, 0, 0);
             // A rotation of -90 about z turns the upward-facing effect to face right.
             rotation = Quaternion.Euler(0, 0, -90);
-        } else if (playerController.rot == 2) {
+        } else if (playerController.rot == (int)Rot.DOWN) {
             pos += new Vector3(0, -range, 0);
             rotation = Quaternion.Euler(0, 0, 180);
-        } else if (playerController.rot == 3) {
+        } else if (playerController.rot == (int)Rot.LEFT) {
             pos += new Vector3(-range, 0, 0);
             rotation = Quaternion.Euler(0, 0, 90);
         }

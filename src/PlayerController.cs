@@ -15,7 +15,7 @@ public class PlayerController : MonoBehaviour
     /// <summary>
     /// AttackBehaviour reads this to place and rotate the attack effect, using the Rot values.
     /// </summary>
-    public int rot = 0;
+    public int rot = (int)Rot.UP;
 
     void Start()
     {
